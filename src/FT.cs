@@ -67,11 +67,8 @@ namespace FT
         public static void WriteLog(string strPage, string strMethod, string strMessage, string strCategory)
         {
             string strDir = HttpRuntime.AppDomainAppPath + "App_Data";
-            lock (typeof(LogWriter))
-            {
-                Directory.CreateDirectory(strDir);
-                File.AppendAllText(Path.Combine(strDir, strCategory + ".log"), DateTime.Now + " " + strPage + " " + strMethod + " " + strMessage + Environment.NewLine);
-            }
+            Directory.CreateDirectory(strDir);
+            File.AppendAllText(Path.Combine(strDir, strCategory + ".log"), DateTime.Now + " " + strPage + " " + strMethod + " " + strMessage + Environment.NewLine);
         }
     }
 }
