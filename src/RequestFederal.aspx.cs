@@ -94,8 +94,8 @@ public partial class PaymentGateway_RequestFederal : System.Web.UI.Page
 
                 if (strFederalHMACKey != null && strFederalHMACKey.Length > 0 && strFederalEncKey != null && strFederalEncKey.Length > 0 && strFederalEncIV != null && strFederalEncIV.Length > 0)
                 {
-                    string strTextToEncrypt = Convert.ToString(Request.QueryString["PID"]) + "|" + Convert.ToString(Request.QueryString["PRN"]) + "|" + Convert.ToString(Request.QueryString["ITC"]) + "|" + Convert.ToString(Request.QueryString["AMT"]);
-                    strHASHData = FT.GenericBL.GenericMethods.CalcHMACSHA256Hash(strTextToEncrypt, strFederalHMACKey);
+                    string strTextToHash = Convert.ToString(Request.QueryString["PID"]) + "|" + Convert.ToString(Request.QueryString["PRN"]) + "|" + Convert.ToString(Request.QueryString["ITC"]) + "|" + Convert.ToString(Request.QueryString["AMT"]);
+                    strHASHData = FT.GenericBL.GenericMethods.CalcHMACSHA256Hash(strTextToHash, strFederalHMACKey);
 
                     strData = strData + "&HASH=" + strHASHData;
 
