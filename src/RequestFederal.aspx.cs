@@ -39,7 +39,7 @@ public partial class PaymentGateway_RequestFederal : System.Web.UI.Page
     {
         get
         {
-            return ((ASP.global_asax)(Context.ApplicationInstance));
+            return (ASP.global_asax)Context.ApplicationInstance;
         }
     }
 
