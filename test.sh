@@ -18,13 +18,13 @@ TEXT="Action.ShoppingMall.Login.Init=Y&$Q&HASH=$H"
 request "ProductId=TEST1&BankURL=https://bank/pay"
 ENC=$(echo "$P" | grep 'id="enc"' | grep -o 'value="[^"]*' | cut -c8-)
 PLAIN=$(echo "$ENC" | openssl enc -d -aes-256-cbc -a -A -K $(hex "$(setting KEY)") -iv $(hex "$(setting IV)"))
-check "J1 send a payment request" "$([[ $P == *'action="https://bank/pay?"'* && $PLAIN == "$TEXT" && $L == *"Request :$TEXT"* ]] && echo y)"
+check "send a payment request" "$([[ $P == *'action="https://bank/pay?"'* && $PLAIN == "$TEXT" && $L == *"Request :$TEXT"* ]] && echo y)"
 request "ProductId=TEST1&BankURL=https://bank/pay%3F"
-check "J1 BankURL ending in ? stays" "$([[ $P == *'action="https://bank/pay?"'* ]] && echo y)"
+check "BankURL ending in ? stays" "$([[ $P == *'action="https://bank/pay?"'* ]] && echo y)"
 request "ProductId=TEST2&BankURL=https://bank/pay"
-check "J2 empty key" "$([[ $P == *'Location: /Error.aspx'* && $L == *'Kindly check Federal keys in configuration'* ]] && echo y)"
+check "empty key" "$([[ $P == *'Location: /Error.aspx'* && $L == *'Kindly check Federal keys in configuration'* ]] && echo y)"
 request "ProductId=TEST3&BankURL=https://bank/pay"
-check "J2 unmapped product" "$([[ $P == *'Location: /Error.aspx'* && $L == *Exception* ]] && echo y)"
-check "J2 Error.aspx message" "$(curl -s http://127.0.0.1:8080/Error.aspx | grep 'could not be sent')"
+check "unmapped product" "$([[ $P == *'Location: /Error.aspx'* && $L == *Exception* ]] && echo y)"
+check "Error.aspx message" "$(curl -s http://127.0.0.1:8080/Error.aspx | grep 'could not be sent')"
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
